@@ -516,9 +516,9 @@ namespace dummyReader
                                         durationTime = (string)eventData.Element(xnamespace + "LengthOption").Element(xnamespace + "Duration").Element(xnamespace + "SmpteDuration").Element(xnamespace + "SmpteTimeCode");
                                     }
                                     Segment currSegment = new Segment();
-                                    // broadcastDate is read as month-day-year. The time code is
-                                    // hours:minutes:seconds, with any frame field after it
-                                    // ignored.
+                                    // broadcastDate is an xs:date, read as year-month-day. The
+                                    // time code is hours:minutes:seconds, with any frame field
+                                    // after it ignored.
                                     string[] startDateParts = startDate.Split('-');
                                     string[] startTimeParts = startTime.Split(':');
                                     string[] durationTimeParts = durationTime.Split(':');
@@ -526,9 +526,9 @@ namespace dummyReader
                                     // A part that does not parse stays 0. A month or day of 0
                                     // makes the DateTime constructor throw, which abandons the
                                     // file.
-                                    int.TryParse(startDateParts[0], out month);
-                                    int.TryParse(startDateParts[1], out day);
-                                    int.TryParse(startDateParts[2], out year);
+                                    int.TryParse(startDateParts[0], out year);
+                                    int.TryParse(startDateParts[1], out month);
+                                    int.TryParse(startDateParts[2], out day);
                                     int hour = 0, minute = 0, second = 0;
                                     int.TryParse(startTimeParts[0], out hour);
                                     int.TryParse(startTimeParts[1], out minute);
