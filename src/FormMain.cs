@@ -166,6 +166,16 @@ namespace dummyReader
 
             textBoxFlowURL.Text = flowURL;
 
+            // Schedule files created or changed in the directory folder are read by OnChanged,
+            // which writes to textBoxStatus, so the events are raised on the UI thread.
+            Directory.CreateDirectory(directory);
+            FileSystemWatcher watcher = new FileSystemWatcher(directory);
+            components.Add(watcher);
+            watcher.SynchronizingObject = this;
+            watcher.Created += new FileSystemEventHandler(OnChanged);
+            watcher.Changed += new FileSystemEventHandler(OnChanged);
+            watcher.EnableRaisingEvents = true;
+
             bgWorkerLoading.RunWorkerAsync();
         }
 

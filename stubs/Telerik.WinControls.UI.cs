@@ -110,6 +110,12 @@ namespace Telerik.WinControls.UI
     {
         public event StateChangedEventHandler ToggleStateChanged;
 
+        /// <summary>Sized to its text, as the Telerik check box is.</summary>
+        public RadCheckBox()
+        {
+            AutoSize = true;
+        }
+
         protected override void OnCheckedChanged(EventArgs e)
         {
             base.OnCheckedChanged(e);
