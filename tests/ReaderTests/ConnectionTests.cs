@@ -8,22 +8,8 @@ using Xunit;
 namespace ReaderTests
 {
     /// <summary>J1's database check, J3 Test Connection and J7 the retry probe.</summary>
-    public class ConnectionTests : IDisposable
+    public class ConnectionTests : FormTest
     {
-        private FormMain form;
-
-        public ConnectionTests()
-        {
-            Ui.Begin();
-        }
-
-        public void Dispose()
-        {
-            Globals.exit = true;
-            form?.Close();
-            Globals.exit = false;
-        }
-
         private bool Green()
         {
             Color light = ((Bitmap)Ui.Get<PictureBox>(form, "pictureBoxDBStatus").Image).GetPixel(8, 8);

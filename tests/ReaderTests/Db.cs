@@ -47,7 +47,7 @@ namespace ReaderTests
             }
         }
 
-        public static void Execute(string sql, params object[] values)
+        private static void Execute(string sql, params object[] values)
         {
             Query(sql, values);
         }

@@ -12,33 +12,31 @@ using Xunit;
 namespace ReaderTests
 {
     /// <summary>J4: Get DB Info from Flow URL, against a Flow server on loopback.</summary>
-    public class FlowTests : IDisposable
+    public class FlowTests : FormTest
     {
         static readonly string shippedPreferences = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "flow-server", "chameleon", "preferences.xml");
 
-        private FormMain form;
         private HttpListener server;
 
-        public FlowTests()
+        public override void Dispose()
         {
-            Ui.Begin();
-        }
-
-        public void Dispose()
-        {
-            Globals.exit = true;
-            form?.Close();
-            Globals.exit = false;
+            base.Dispose();
             server?.Close();
         }
 
-        /// <summary>Serves the document at /chameleon/preferences.xml and gives the URL to type.</summary>
-        private string Serve(string document)
+        private static int FreePort()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            return port;
+        }
+
+        /// <summary>Serves the document at /chameleon/preferences.xml and gives the URL to type.</summary>
+        private string Serve(string document)
+        {
+            int port = FreePort();
             server = new HttpListener();
             server.Prefixes.Add("http://127.0.0.1:" + port + "/chameleon/");
             server.Start();
@@ -100,10 +98,7 @@ namespace ReaderTests
             Db.Reset();
             form = Db.Open(Db.Instance());
             string lacksPort = Serve("<preferences><preference name=\"DBLocation\">db.example</preference><preference name=\"DBName\">other</preference></preferences>");
-            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
-            closed.Start();
-            string nothingAnswers = "127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/chameleon";
-            closed.Stop();
+            string nothingAnswers = "127.0.0.1:" + FreePort() + "/chameleon";
 
             using (MessageBoxes boxes = new MessageBoxes())
             {
@@ -114,7 +109,7 @@ namespace ReaderTests
             }
             Assert.Equal("127.0.0.1", Ui.Get<TextBox>(form, "textBoxMysqlServer").Text);
             Assert.Equal("superticker", Ui.Get<TextBox>(form, "textBoxMysqlDatabase").Text);
-            Assert.Contains("Flow preferences from http://" + nothingAnswers + "/preferences.xml: ", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ErrorLog.txt")));
+            Assert.Contains("Flow preferences from http://" + nothingAnswers + "/preferences.xml: ", Ui.ErrorLog());
         }
     }
 }

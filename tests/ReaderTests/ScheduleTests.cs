@@ -9,26 +9,12 @@ using Xunit;
 namespace ReaderTests
 {
     /// <summary>J5: schedule files written to the tables, and the rules that reading rests on.</summary>
-    public class ScheduleTests : IDisposable
+    public class ScheduleTests : FormTest
     {
         static readonly string schedule = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "schedule.xml");
         const string Segments = "SELECT DATE_FORMAT(start, '%T'), DATE_FORMAT(end, '%T'), sourceID FROM channel_segment_schedule ORDER BY start";
         const string Masters = "SELECT a.name, DATE_FORMAT(m.start, '%T'), DATE_FORMAT(m.end, '%T'), m.sourceID FROM named_asset_schedule_master m JOIN named_asset a ON a.ID = m.namedAssetID ORDER BY m.start";
         const string Details = "SELECT a.name, DATE_FORMAT(d.start, '%T'), DATE_FORMAT(d.end, '%T') FROM named_asset_schedule d JOIN named_asset_schedule_master m ON m.ID = d.msID AND m.channelID = d.channelID AND m.namedAssetID = d.namedAssetID AND m.start = d.start AND m.end = d.end JOIN named_asset a ON a.ID = d.namedAssetID ORDER BY d.start";
-
-        private FormMain form;
-
-        public ScheduleTests()
-        {
-            Ui.Begin();
-        }
-
-        public void Dispose()
-        {
-            Globals.exit = true;
-            form?.Close();
-            Globals.exit = false;
-        }
 
         private void Read(Instance instance, params string[] filenames)
         {
@@ -50,7 +36,7 @@ namespace ReaderTests
             List<string> masters = new List<string> { "BUG1|10:05:00|10:05:30|" + source, "BUG2|11:01:00|11:29:30|" + source };
             Assert.Equal(masters, Db.Query(Masters));
             Assert.Equal(new[] { "BUG1|10:05:00|10:05:30", "BUG2|11:01:00|11:29:30" }, Db.Query(Details));
-            Assert.Contains(": Reading schedule: " + schedule, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ErrorLog.txt")));
+            Assert.Contains(": Reading schedule: " + schedule, Ui.ErrorLog());
 
             Db.Read(form, schedule);
 
@@ -127,7 +113,7 @@ namespace ReaderTests
             {
                 Assert.Empty(Db.Query("SELECT * FROM " + table));
             }
-            string log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ErrorLog.txt"));
+            string log = Ui.ErrorLog();
             Assert.Contains(missing + ": File does not exist", log);
             Assert.Contains(text + ": File is not of type xml", log);
         }

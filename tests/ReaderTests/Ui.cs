@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using dummyReader;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,6 +34,12 @@ namespace ReaderTests
             }
         }
 
+        /// <summary>What the program has logged so far.</summary>
+        public static string ErrorLog()
+        {
+            return File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ErrorLog.txt"));
+        }
+
         public static T Get<T>(object target, string name)
         {
             FieldInfo field = target.GetType().GetField(name, Any);
@@ -40,11 +48,6 @@ namespace ReaderTests
                 return (T)field.GetValue(target);
             }
             return (T)target.GetType().GetProperty(name, Any).GetValue(target);
-        }
-
-        public static void Set(object target, string name, object value)
-        {
-            target.GetType().GetField(name, Any).SetValue(target, value);
         }
 
         public static void Call(object target, string method, params object[] args)
@@ -82,6 +85,24 @@ namespace ReaderTests
         public void Dispose()
         {
             timer.Dispose();
+        }
+    }
+
+    /// <summary>A test of one instance window; the window is closed without the delete question.</summary>
+    public abstract class FormTest : IDisposable
+    {
+        protected FormMain form;
+
+        protected FormTest()
+        {
+            Ui.Begin();
+        }
+
+        public virtual void Dispose()
+        {
+            Globals.exit = true;
+            form?.Close();
+            Globals.exit = false;
         }
     }
 }

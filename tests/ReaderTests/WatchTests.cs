@@ -7,22 +7,8 @@ using Xunit;
 namespace ReaderTests
 {
     /// <summary>J6: a schedule file that arrives in the watched folder is read without the dialog.</summary>
-    public class WatchTests : IDisposable
+    public class WatchTests : FormTest
     {
-        private FormMain form;
-
-        public WatchTests()
-        {
-            Ui.Begin();
-        }
-
-        public void Dispose()
-        {
-            Globals.exit = true;
-            form?.Close();
-            Globals.exit = false;
-        }
-
         [Fact]
         public void AFileArrivingInTheWatchedFolderIsWrittenToTheTables()
         {
