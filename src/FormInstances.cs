@@ -17,7 +17,7 @@ namespace dummyReader
         private readonly string instancesFile;
         private readonly List<FormMain> instances = new List<FormMain>();
         private readonly XmlSerializer serializer = new XmlSerializer(typeof(List<Instance>));
-        private Button buttonNewInstance;
+        private readonly Button buttonNewInstance;
 
         public FormInstances(string instancesFile)
         {

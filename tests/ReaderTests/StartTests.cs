@@ -16,7 +16,6 @@ namespace ReaderTests
         public StartTests()
         {
             Ui.Begin();
-            Globals.exit = false;
         }
 
         private FormInstances Start()
