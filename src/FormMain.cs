@@ -355,21 +355,32 @@ namespace dummyReader
                     ErrorLog.Log(ErrorLogType.ERROR, instanceName + ": " + ex.Message);
                 }
 
-                // Rebuilt on every successful check. Hub names must be unique and differ from
-                // "Global", because Dictionary.Add throws on a repeated key.
+                // Rebuilt on every successful check. A repeated hub name, or a hub named "Global",
+                // is listed once, and the first ID wins. A failed query is logged and leaves the
+                // groups read so far.
                 comboBoxContentGroup.Items.Clear();
                 contentGroups.Clear();
                 comboBoxContentGroup.Items.Add("Global");
                 contentGroups.Add("Global", null);
-                dbCommandGUI.CommandText = "SELECT ID, hub_name FROM sr_users_hub";
-                using (MySqlDataReader rsHub = dbCommandGUI.ExecuteReader())
+                try
                 {
-                    while (rsHub.Read())
+                    dbCommandGUI.CommandText = "SELECT ID, hub_name FROM sr_users_hub";
+                    using (MySqlDataReader rsHub = dbCommandGUI.ExecuteReader())
                     {
-                        string groupName = rsHub.GetString(1);
-                        contentGroups.Add(groupName, rsHub.GetInt32(0));
-                        comboBoxContentGroup.Items.Add(groupName);
+                        while (rsHub.Read())
+                        {
+                            string groupName = rsHub.GetString(1);
+                            if (!contentGroups.ContainsKey(groupName))
+                            {
+                                contentGroups.Add(groupName, rsHub.GetInt32(0));
+                                comboBoxContentGroup.Items.Add(groupName);
+                            }
+                        }
                     }
+                }
+                catch (Exception ex)
+                {
+                    ErrorLog.Log(ErrorLogType.ERROR, instanceName + ": " + ex.Message);
                 }
                 // The list is a DropDownList, so text that matches no item leaves SelectedIndex at
                 // -1. In that case the group falls back to Global. Selecting an item raises
@@ -424,14 +435,25 @@ namespace dummyReader
             Cursor = Cursors.Default;
         }
 
+        /// <summary>
+        /// A run that threw, for example because BeginTransaction or Commit failed, is logged and
+        /// shown as a problem.
+        /// </summary>
         private void backgroundWorkerDatafeed_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                ErrorLog.Log(ErrorLogType.ERROR, instanceName + ": " + e.Error.Message);
+                errMsg = "Problems reading schedule";
+            }
+
             textBoxStatus.Text = DateTime.Now.ToLongTimeString() + "  " + errMsg;
         }
 
         /// <summary>
         /// Runs off the UI thread with the file list as its argument. If the connection fails
-        /// nothing is read, and errMsg keeps its previous text.
+        /// nothing is read, and errMsg keeps its previous text. The connection is closed even when
+        /// ReadFeed throws.
         /// </summary>
         private void backgroundWorkerDatafeed_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -441,9 +463,14 @@ namespace dummyReader
 
             if (DBConnect())
             {
-                ReadFeed(filenames);
-
-                DBDisconnect();
+                try
+                {
+                    ReadFeed(filenames);
+                }
+                finally
+                {
+                    DBDisconnect();
+                }
             }
         }
 
@@ -1376,7 +1403,7 @@ namespace dummyReader
             // 
             this.numericUpDownMySQLPort.Location = new System.Drawing.Point(345, 41);
             this.numericUpDownMySQLPort.Maximum = new decimal(new int[] {
-            65353,
+            65535,
             0,
             0,
             0});
