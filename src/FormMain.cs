@@ -452,8 +452,7 @@ namespace dummyReader
 
         /// <summary>
         /// Runs off the UI thread with the file list as its argument. If the connection fails
-        /// nothing is read, and errMsg keeps its previous text. The connection is closed even when
-        /// ReadFeed throws.
+        /// nothing is read, and errMsg says so. The connection is closed even when ReadFeed throws.
         /// </summary>
         private void backgroundWorkerDatafeed_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -471,6 +470,10 @@ namespace dummyReader
                 {
                     DBDisconnect();
                 }
+            }
+            else
+            {
+                errMsg = "Could not connect to database.";
             }
         }
 

@@ -117,5 +117,16 @@ namespace ReaderTests
             Assert.Contains(missing + ": File does not exist", log);
             Assert.Contains(text + ": File is not of type xml", log);
         }
+
+        [Fact]
+        public void WhenTheDatabaseCannotBeReachedTheStatusSaysSo()
+        {
+            Db.Reset();
+            Instance instance = Db.Instance();
+            instance.MySQLPassword = "wrong";
+            Read(instance, schedule);
+
+            Assert.EndsWith("Could not connect to database.", Ui.Get<TextBox>(form, "textBoxStatus").Text);
+        }
     }
 }
