@@ -239,7 +239,7 @@ namespace dummyReader
         /// </summary>
         private void DBInit()
         {
-            string connString = string.Format("data source={0};user id={1};password={2};database={3};port={4};Connect Timeout=30;" + "Default Command Timeout=60;CharSet=utf8mb4", MySQLServer, MySQLUserid, MySQLPassword, DatabaseName, MySQLPort);
+            string connString = new MySqlConnectionStringBuilder { Server = MySQLServer, UserID = MySQLUserid, Password = MySQLPassword, Database = DatabaseName, Port = (uint)MySQLPort, ConnectionTimeout = 30, DefaultCommandTimeout = 60, CharacterSet = "utf8mb4" }.ConnectionString;
             dbConn = new MySqlConnection(connString);
             dbCommand.CommandType = CommandType.Text;
             dbCommand.Connection = dbConn;
@@ -287,7 +287,7 @@ namespace dummyReader
         /// </summary>
         private void DBInitGUI()
         {
-            string connString = string.Format("data source={0};user id={1};password={2};database={3};port={4};Connect Timeout=30;" + "Default Command Timeout=60;CharSet=utf8mb4", MySQLServer, MySQLUserid, MySQLPassword, DatabaseName, MySQLPort);
+            string connString = new MySqlConnectionStringBuilder { Server = MySQLServer, UserID = MySQLUserid, Password = MySQLPassword, Database = DatabaseName, Port = (uint)MySQLPort, ConnectionTimeout = 30, DefaultCommandTimeout = 60, CharacterSet = "utf8mb4" }.ConnectionString;
             dbConnGUI = new MySqlConnection(connString);
             dbCommandGUI.CommandType = CommandType.Text;
             dbCommandGUI.Connection = dbConnGUI;

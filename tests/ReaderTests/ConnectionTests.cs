@@ -56,7 +56,10 @@ namespace ReaderTests
                 Ui.Call(form, "buttonTestDBConnect_Click", form, EventArgs.Empty);
                 AssertUp(false);
 
-                Assert.Equal(new[] { "Successful connection to database.", "Could not connect to database." }, boxes.Texts);
+                Ui.Get<TextBox>(form, "textBoxMysqlPassword").Text = "wrong;password";
+                Ui.Call(form, "buttonTestDBConnect_Click", form, EventArgs.Empty);
+
+                Assert.Equal(new[] { "Successful connection to database.", "Could not connect to database.", "Could not connect to database." }, boxes.Texts);
             }
         }
 
