@@ -595,10 +595,11 @@ namespace dummyReader
                                 // Only non-primary events named LOGO are kept.
                                 if (eventData.Element(xnamespace + "NonPrimaryEvent") != null && eventData.Element(xnamespace + "NonPrimaryEvent").Element(xnamespace + "NonPrimaryEventName") != null && (string)eventData.Element(xnamespace + "NonPrimaryEvent").Element(xnamespace + "NonPrimaryEventName") == "LOGO")
                                 {
-                                    // With the option on, an event needs an EventTitle. Skipping
+                                    // With the option on, an event titled "Rating Bug" is
+                                    // skipped, and one without an EventTitle is kept. Skipping
                                     // continues with the next EventData of the same
                                     // ScheduledEvent.
-                                    if (ignoreRatingsBugs && ((string)eventData.Element(xnamespace + "EventTitle")).Contains("Rating Bug"))
+                                    if (ignoreRatingsBugs && ((string)eventData.Element(xnamespace + "EventTitle") ?? string.Empty).Contains("Rating Bug"))
                                     {
                                         continue;
                                     }

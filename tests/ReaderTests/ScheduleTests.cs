@@ -59,6 +59,17 @@ namespace ReaderTests
         }
 
         [Fact]
+        public void ALogoEventWithoutATitleIsNoRatingBug()
+        {
+            Db.Reset();
+            string untitled = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            File.WriteAllText(untitled, File.ReadAllText(schedule).Replace("<EventTitle>Station bug</EventTitle>", ""));
+            Read(Db.Instance(), untitled);
+
+            Assert.Equal(new[] { "BUG1|10:05:00|10:05:30", "BUG2|11:01:00|11:29:30" }, Db.Query(Details));
+        }
+
+        [Fact]
         public void TimesAreConvertedFromUtcOnlyWhenAsked()
         {
             string zone = Environment.GetEnvironmentVariable("TZ");
