@@ -573,8 +573,8 @@ namespace dummyReader
                                     int.TryParse(startTimeParts[0], out hour);
                                     int.TryParse(startTimeParts[1], out minute);
                                     int.TryParse(startTimeParts[2], out second);
-                                    int durationHiur = 0, durationMinute = 0, durationSecond = 0;
-                                    int.TryParse(durationTimeParts[0], out durationHiur);
+                                    int durationHour = 0, durationMinute = 0, durationSecond = 0;
+                                    int.TryParse(durationTimeParts[0], out durationHour);
                                     int.TryParse(durationTimeParts[1], out durationMinute);
                                     int.TryParse(durationTimeParts[2], out durationSecond);
 
@@ -583,7 +583,7 @@ namespace dummyReader
                                     currSegment.start = new DateTime(year, month, day, hour, minute, second);
                                     // For example, 01:02:03:10 gives 3600 + 120 + 3 = 3723
                                     // seconds, with the frames dropped.
-                                    int durInSec = (durationHiur * 3600) + (durationMinute * 60) + durationSecond;
+                                    int durInSec = (durationHour * 3600) + (durationMinute * 60) + durationSecond;
                                     currSegment.end = currSegment.start.AddSeconds(durInSec);
                                     // Later LOGO events anchor to this segment.
                                     segment = currSegment;
@@ -905,11 +905,11 @@ namespace dummyReader
                                 continue;
                             }
 
-                            int er_namedAssetID = 0;
+                            int namedAssetID = 0;
 
                             // An unknown name creates a named_asset whose description is the name
                             // itself, under the selected hub when there is one.
-                            if (!assetNames.TryGetValue(asset.houseID, out er_namedAssetID))
+                            if (!assetNames.TryGetValue(asset.houseID, out namedAssetID))
                             {
                                 dbCommand.Parameters.Clear();
                                 if (!hubID.HasValue)
@@ -924,8 +924,8 @@ namespace dummyReader
                                 dbCommand.Parameters.AddWithValue("@name", asset.houseID);
                                 dbCommand.Parameters.AddWithValue("@description", asset.houseID);
                                 dbCommand.ExecuteNonQuery();
-                                er_namedAssetID = (int)dbCommand.LastInsertedId;
-                                assetNames.Add(asset.houseID, er_namedAssetID);
+                                namedAssetID = (int)dbCommand.LastInsertedId;
+                                assetNames.Add(asset.houseID, namedAssetID);
                             }
 
                             if (convertFromUTC)
@@ -938,7 +938,7 @@ namespace dummyReader
                             dbCommand.CommandText = "INSERT INTO named_asset_schedule_master (channelID, namedAssetID, start, end, lastModifiedUserDate, sourceID) VALUES (@channelID, @namedAssetID, @start, @end, @lastModified, @sourceID)";
                             dbCommand.Parameters.Clear();
                             dbCommand.Parameters.AddWithValue("@channelID", channelID);
-                            dbCommand.Parameters.AddWithValue("@namedAssetID", er_namedAssetID);
+                            dbCommand.Parameters.AddWithValue("@namedAssetID", namedAssetID);
                             dbCommand.Parameters.AddWithValue("@start", convertFromUTC ? asset.start.ToLocalTime() : asset.start);
                             dbCommand.Parameters.AddWithValue("@end", convertFromUTC ? asset.end.ToLocalTime() : asset.end);
                             // Local wall-clock time, unaffected by convertFromUTC.
@@ -949,7 +949,7 @@ namespace dummyReader
                             dbCommand.CommandText = "INSERT INTO named_asset_schedule (channelID, namedAssetID, start, end, msID) VALUES (@channelID, @namedAssetID, @start, @end, @msID)";
                             dbCommand.Parameters.Clear();
                             dbCommand.Parameters.AddWithValue("@channelID", channelID);
-                            dbCommand.Parameters.AddWithValue("@namedAssetID", er_namedAssetID);
+                            dbCommand.Parameters.AddWithValue("@namedAssetID", namedAssetID);
                             dbCommand.Parameters.AddWithValue("@start", convertFromUTC ? asset.start.ToLocalTime() : asset.start);
                             dbCommand.Parameters.AddWithValue("@end", convertFromUTC ? asset.end.ToLocalTime() : asset.end);
                             dbCommand.Parameters.AddWithValue("@msID", msID);
