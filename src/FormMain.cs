@@ -638,9 +638,7 @@ namespace dummyReader
                                         int offset = 0;
                                         if (eventData.Element(xnamespace + "NonPrimaryEvent").Element(xnamespace + "Offset") != null)
                                         {
-                                            string offsetTime = string.Empty;
-                                            bool isPositive = true;
-                                            isPositive = (string)eventData.Element(xnamespace + "NonPrimaryEvent").Element(xnamespace + "Offset").Attribute("direction") == "Positive";
+                                            bool isPositive = (string)eventData.Element(xnamespace + "NonPrimaryEvent").Element(xnamespace + "Offset").Attribute("direction") == "Positive";
                                             string[] offsetTimeParts = ((string)eventData.Element(xnamespace + "NonPrimaryEvent").Element(xnamespace + "Offset").Element(xnamespace + "OffsetTime").Element(xnamespace + "SmpteTimeCode")).Split(':');
                                             int hour = 0, minute = 0, second = 0;
                                             int.TryParse(offsetTimeParts[0], out hour);
@@ -662,7 +660,6 @@ namespace dummyReader
                                         // produces nothing.
                                         if (hasDur)
                                         {
-                                            string durationTime = string.Empty;
                                             if (eventData.Element(xnamespace + "LengthOption") != null)
                                             {
                                                 string[] durationTimeParts = ((string)eventData.Element(xnamespace + "LengthOption").Element(xnamespace + "Duration").Element(xnamespace + "SmpteDuration").Element(xnamespace + "SmpteTimeCode")).Split(':');
@@ -942,7 +939,7 @@ namespace dummyReader
                             dbCommand.Parameters.AddWithValue("@start", convertFromUTC ? asset.start.ToLocalTime() : asset.start);
                             dbCommand.Parameters.AddWithValue("@end", convertFromUTC ? asset.end.ToLocalTime() : asset.end);
                             // Local wall-clock time, unaffected by convertFromUTC.
-                            dbCommand.Parameters.AddWithValue("@lastModified", System.DateTime.Now);
+                            dbCommand.Parameters.AddWithValue("@lastModified", DateTime.Now);
                             dbCommand.Parameters.AddWithValue("@sourceID", dataSourceID);
                             dbCommand.ExecuteNonQuery();
                             int msID = (int)dbCommand.LastInsertedId;
