@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ReaderTests
 {
-    /// <summary>J1's database check, J3 Test Connection and J7 the retry probe.</summary>
+    /// <summary>The database check on load, Test Connection and the retry probe.</summary>
     public class ConnectionTests : FormTest
     {
         private bool Green()

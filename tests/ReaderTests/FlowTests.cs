@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ReaderTests
 {
-    /// <summary>J4: Get DB Info from Flow URL, against a Flow server on loopback.</summary>
+    /// <summary>Get DB Info from Flow URL, against a Flow server on loopback.</summary>
     public class FlowTests : FormTest
     {
         static readonly string shippedPreferences = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "flow-server", "chameleon", "preferences.xml");

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ReaderTests
 {
-    /// <summary>J5: schedule files written to the tables, and the rules that reading rests on.</summary>
+    /// <summary>Schedule files written to the tables, and the rules that reading rests on.</summary>
     public class ScheduleTests : FormTest
     {
         static readonly string schedule = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "schedule.xml");

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ReaderTests
 {
-    /// <summary>J1, J2, J8: the main window restores, opens, saves and deletes instances.</summary>
+    /// <summary>The main window restores, opens, saves and deletes instances.</summary>
     public class StartTests
     {
         private readonly string instancesFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");

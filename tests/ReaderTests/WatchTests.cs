@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ReaderTests
 {
-    /// <summary>J6: a schedule file that arrives in the watched folder is read without the dialog.</summary>
+    /// <summary>A schedule file that arrives in the watched folder is read without the dialog.</summary>
     public class WatchTests : FormTest
     {
         [Fact]
