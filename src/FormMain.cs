@@ -234,13 +234,20 @@ namespace dummyReader
         }
 
         /// <summary>
-        /// Builds a new connection on every call and rebinds the reused command to it. Connect
+        /// The current settings as a connection string, shared by both connections. Connect
         /// Timeout is 30 seconds and Default Command Timeout is 60 seconds.
+        /// </summary>
+        private string ConnectionString()
+        {
+            return new MySqlConnectionStringBuilder { Server = MySQLServer, UserID = MySQLUserid, Password = MySQLPassword, Database = DatabaseName, Port = (uint)MySQLPort, ConnectionTimeout = 30, DefaultCommandTimeout = 60, CharacterSet = "utf8mb4" }.ConnectionString;
+        }
+
+        /// <summary>
+        /// Builds a new connection on every call and rebinds the reused command to it.
         /// </summary>
         private void DBInit()
         {
-            string connString = new MySqlConnectionStringBuilder { Server = MySQLServer, UserID = MySQLUserid, Password = MySQLPassword, Database = DatabaseName, Port = (uint)MySQLPort, ConnectionTimeout = 30, DefaultCommandTimeout = 60, CharacterSet = "utf8mb4" }.ConnectionString;
-            dbConn = new MySqlConnection(connString);
+            dbConn = new MySqlConnection(ConnectionString());
             dbCommand.CommandType = CommandType.Text;
             dbCommand.Connection = dbConn;
         }
@@ -283,12 +290,11 @@ namespace dummyReader
         }
 
         /// <summary>
-        /// Same connection string as DBInit, but for the GUI connection pair.
+        /// The same as DBInit, but for the GUI connection pair.
         /// </summary>
         private void DBInitGUI()
         {
-            string connString = new MySqlConnectionStringBuilder { Server = MySQLServer, UserID = MySQLUserid, Password = MySQLPassword, Database = DatabaseName, Port = (uint)MySQLPort, ConnectionTimeout = 30, DefaultCommandTimeout = 60, CharacterSet = "utf8mb4" }.ConnectionString;
-            dbConnGUI = new MySqlConnection(connString);
+            dbConnGUI = new MySqlConnection(ConnectionString());
             dbCommandGUI.CommandType = CommandType.Text;
             dbCommandGUI.Connection = dbConnGUI;
         }
